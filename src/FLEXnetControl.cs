@@ -22,6 +22,7 @@ namespace Agilent.B1500.License {
         private int featureCount;
         private bool locking;
         private InvalidatedEventHandler invalidated;
+        private Timer watcher;
 
         public FLEXnetControl(FLEXnetConfiguration config, string featureName) {
             if (config == null || featureName == null) {
@@ -191,6 +192,13 @@ namespace Agilent.B1500.License {
             }
         }
         private void SwitchWatcher(bool enable) {
+            if (enable) {
+                watcher = new Timer(new TimerCallback(Watch), null, pollInterval, pollInterval);
+            }
+            else if (watcher != null) {
+                watcher.Dispose();
+                watcher = null;
+            }
         }
         private void Watch(object state) {
             lock (this) {
