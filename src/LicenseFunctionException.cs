@@ -3,22 +3,12 @@ using System;
 namespace Agilent.B1500.License.ServiceInterface
 {
     /// <summary>
-    /// Root of the licence failures of a feature; keeps the feature's name.
+    /// Root of the licence failures of a feature.
     /// </summary>
     public class LicenseFunctionException : ApplicationException
     {
-        private readonly string featureName;
-
         public LicenseFunctionException(string featureName, string message)
-            : base(message)
-        {
-            this.featureName = featureName;
-        }
-
-        public string FeatureName
-        {
-            get { return featureName; }
-        }
+            : base(message) { }
     }
 
 
@@ -75,17 +65,7 @@ namespace Agilent.B1500.License.ServiceInterface
     /// </summary>
     public class HostIdMismatchingException : ApplicationException
     {
-        private readonly string hostId;
-
         public HostIdMismatchingException(string hostId)
-            : base("The license file was not issued for this host (" + hostId + ").")
-        {
-            this.hostId = hostId;
-        }
-
-        public string HostId
-        {
-            get { return hostId; }
-        }
+            : base("The license file was not issued for this host (" + hostId + ").") { }
     }
 }
