@@ -77,6 +77,7 @@ namespace Agilent.B1500.License
 		private IFeatureDescriptor descriptor;
 		private InvalidatedEventHandler invalidated;
 		private ILicenseControl licenseControl;
+		private bool disposed;
 
 		private class Counter
 		{
@@ -202,9 +203,10 @@ namespace Agilent.B1500.License
 
 		public void Dispose()
 		{
-			// A handle whose release already dropped the count to zero has a null control, so a
-			// second Dispose returns here.
-			if (licenseControl == null) return;
+			// A handle already disposed, or whose release already dropped the count to zero and
+			// nulled its control, returns here, so each handle takes from the count once.
+			if (licenseControl == null || disposed) return;
+			disposed = true;
 			licenseControl.Invalidated -= NotifyLicenseControlInvalidated;
 			lock (features)
 				if (--counter == 0)

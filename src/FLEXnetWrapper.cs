@@ -822,26 +822,26 @@ namespace Agilent.B1500.License
         {
             unsafe {
                 char** result = null;
-                try{
-                    // Only the native call is under the lock. The returned array is walked after
-                    // the lock is released.
-                    lock (driver) {
+                // The returned array is walked under the lock too, so no other native call can
+                // change or free it while it is read.
+                lock (driver) {
+                    try{
                         result = FLEXnetWrapper.lt_get_feature_list();
+                    } catch (NullReferenceException){}
+
+                    if (result == null) { return null; }
+
+                    int length = 0;
+                    // The array ends at the first null pointer. The count is found first so the
+                    // managed array can be given its size up front.
+                    for (; result[length] != null; length++) ;
+
+                    String[] features = new String[length];
+                    for (int i = 0; i < length; ++i) {
+                        features[i] = new String((sbyte*)result[i]);
                     }
-                } catch (NullReferenceException){}
-                
-                if (result == null) { return null; }
-
-                int length = 0;
-                // The array ends at the first null pointer. The count is found first so the
-                // managed array can be given its size up front.
-                for (; result[length] != null; length++) ;
-
-                String[] features = new String[length];
-                for (int i = 0; i < length; ++i) {
-                    features[i] = new String((sbyte*)result[i]);
+                    return features;
                 }
-                return features;
             }
         }
 

@@ -25,6 +25,7 @@ namespace Agilent.B1500.License.Tests
             Assert.Throws<FunctionNotLicensedException>(delegate { first.Clone(); });
 
             first.Dispose();
+            first.Dispose();
             Assert.True(Feature.IsClaimed(first.Descr));
             second.Dispose();
             Assert.False(Feature.IsClaimed(first.Descr));
